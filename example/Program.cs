@@ -1,6 +1,7 @@
 // The start: a short console program that does the host's part for the counter output plug-in on
 // one simulated device, "Dev1". It opens (or creates) the .task file given on the command line,
-// configures the device, starts, polls, reads back, stops, and saves the document again.
+// configures the device, starts, polls, reads back, prints the configuration pane, stops, and
+// saves the document again.
 using System;
 using System.IO;
 using System.Linq;
@@ -74,11 +75,21 @@ namespace CounterOutput.Example
 
             instrument.QueryConfiguration();
             instrument.Stop();
+            Console.WriteLine("Configuration pane, read back:");
+            foreach (var channel in instrument.Channels)
+            {
+                foreach (var group in channel.CreateConfigurationPaneViewModelAttributes(instrument).Cast<IGroupViewModelAttribute>())
+                {
+                    Console.WriteLine($"  {group.Label}");
+                    group.Children.ToList().ForEach(attribute => Console.WriteLine($"    {attribute.Label}: {attribute.Attribute.CurrentValueAsString}"));
+                }
+            }
+
             Console.WriteLine($"Polled {driverFactory.Driver.StatusCount} times every {instrument.PollInterval} ms; generating: {driverFactory.Driver.IsGenerating}");
 
             var document = instrument.Save();
             File.WriteAllText(path, document.ToString() + Environment.NewLine);
-            Console.WriteLine($"Read back and saved to {path}:");
+            Console.WriteLine($"Saved to {path}:");
             Console.WriteLine(document);
             return 0;
         }
