@@ -129,28 +129,37 @@ namespace NationalInstruments.InstrumentFramework
     {
         IEnumerable<IChannel> Channels { get; }
 
+        /// <summary>Gets the time between polls while running, in milliseconds; 0 when not polled.</summary>
         double PollInterval { get; }
 
+        /// <summary>Gets the messages the host showed the user, such as a failed reconfigure.</summary>
         IEnumerable<string> Notifications { get; }
 
+        /// <summary>Fills a new document: the default number of channels while the memento can add one.</summary>
         void AddDefaultChannels();
 
+        /// <summary>Adds a channel on the source and lists its device.</summary>
         IChannel AddChannel(string source);
 
+        /// <summary>Removes a channel, then updates the configuration with it as removed.</summary>
         void RemoveChannel(IChannel channel);
 
+        /// <summary>Sends the configuration to the devices; a failure throws and leaves it not validated.</summary>
         void UpdateConfiguration(IUpdateInformation updateInformation);
 
         void QueryConfiguration();
 
         void Start();
 
+        /// <summary>Polls a running instrument once.</summary>
         void Poll();
 
         void Stop();
 
+        /// <summary>Returns the document of the instrument's settings.</summary>
         JObject Save();
 
+        /// <summary>Creates the document's channels, then reads their settings from it.</summary>
         void Open(JObject document);
     }
 
