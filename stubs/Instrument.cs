@@ -199,7 +199,7 @@ namespace NationalInstruments.InstrumentFramework
 
         public IEnumerable<string> Notifications => this.notifications;
 
-        public double PollInterval => (this.Operations as IPollingInstrumentOperations<TInstrumentMemento, TDriverOperations>)?.GetPollInterval(this.Memento) ?? 0;
+        public double PollInterval => this.Polling?.GetPollInterval(this.Memento) ?? 0;
 
         public abstract bool SupportsRecording { get; }
 
@@ -232,6 +232,8 @@ namespace NationalInstruments.InstrumentFramework
         protected abstract bool RemoveDeviceListInformationOnlyIfNotReferenced { get; }
 
         private TDriverOperations DriverOperations { get; }
+
+        private IPollingInstrumentOperations<TInstrumentMemento, TDriverOperations> Polling => this.Operations as IPollingInstrumentOperations<TInstrumentMemento, TDriverOperations>;
 
         public abstract IInstrumentViewModel CreateInstrumentViewModel(ICompositionHost host);
 
@@ -281,9 +283,9 @@ namespace NationalInstruments.InstrumentFramework
 
         public void Start() => this.Operations.Start(this.Memento);
 
-        public void Poll() => (this.Operations as IPollingInstrumentOperations<TInstrumentMemento, TDriverOperations>)?.Execute(this.Memento);
+        public void Poll() => this.Polling?.Execute(this.Memento);
 
-        public void Stop() => (this.Operations as IPollingInstrumentOperations<TInstrumentMemento, TDriverOperations>)?.Cancel();
+        public void Stop() => this.Polling?.Cancel();
 
         public JObject Save()
         {

@@ -84,19 +84,21 @@ namespace CounterOutput.Simulation
 
         public IDeviceInformation GetDeviceInformationForSource(string source)
         {
-            var name = source.Split('/')[0];
+            var name = DeviceName(source);
             var present = this.devices.ContainsKey(name) && !this.missing.Contains(name);
             return new SimulatedDeviceInformation(name, present ? DevicePresence.Present : DevicePresence.Missing);
         }
 
-        public IDeviceCapabilities GetDeviceCapabilitiesForSource(string source) => this.devices[source.Split('/')[0]];
+        public IDeviceCapabilities GetDeviceCapabilitiesForSource(string source) => this.devices[DeviceName(source)];
 
         public bool TryGetDeviceCapabilitiesForSource(string source, out IDeviceCapabilities capabilities)
         {
-            var found = this.devices.TryGetValue(source.Split('/')[0], out var device);
+            var found = this.devices.TryGetValue(DeviceName(source), out var device);
             capabilities = device;
             return found;
         }
+
+        private static string DeviceName(string source) => source.Split('/')[0];
     }
 
     /// <summary>One pulse configuration as the simulated driver received it.</summary>
