@@ -32,7 +32,7 @@ namespace NationalInstruments.InstrumentFramework.CounterOutput.Internal
             Frequency = CreateFrequencyValueAttribute();
             DutyCycle = CreateDutyCycleValueAttribute();
             InitialDelay = CreateInitialOffsetValueAttribute();
-            IdleState = CreateIdleStateValueAttriute();
+            IdleState = CreateIdleStateValueAttribute();
             DisplayValue = CreateDisplayValueAttribute(Units.Hertz);
         }
 
@@ -102,8 +102,8 @@ namespace NationalInstruments.InstrumentFramework.CounterOutput.Internal
             if (DevicePresence == DevicePresence.Missing)
                 return;
 
-            var counter = Alias.CurrentValue;
-            driverOperations.QueryPulse(counter,
+            var alias = Alias.CurrentValue;
+            driverOperations.QueryPulse(alias,
                                         out var enabled,
                                         out var source,
                                         out var terminal,
@@ -287,12 +287,12 @@ namespace NationalInstruments.InstrumentFramework.CounterOutput.Internal
         protected override void ExchangeHardwareChannelConfiguration(IConfigurationLexicon lexicon, JContainer container, bool export)
         {
             UpdateTerminalAttribute();
-            var l = (ConfigurationLexicon)lexicon;
-            lexicon.ExchangeConfiguration(container, l.Terminal, Terminal, export);
-            lexicon.ExchangeConfiguration(container, l.Frequency, Frequency, export);
-            lexicon.ExchangeConfiguration(container, l.Offset, InitialDelay, export);
-            lexicon.ExchangeConfiguration(container, l.DutyCycle, DutyCycle, export);
-            lexicon.ExchangeConfiguration(container, l.IdleState, IdleState, export);
+            var configurationLexicon = (ConfigurationLexicon)lexicon;
+            lexicon.ExchangeConfiguration(container, configurationLexicon.Terminal, Terminal, export);
+            lexicon.ExchangeConfiguration(container, configurationLexicon.Frequency, Frequency, export);
+            lexicon.ExchangeConfiguration(container, configurationLexicon.Offset, InitialDelay, export);
+            lexicon.ExchangeConfiguration(container, configurationLexicon.DutyCycle, DutyCycle, export);
+            lexicon.ExchangeConfiguration(container, configurationLexicon.IdleState, IdleState, export);
         }
 
         protected override IEnumerable<string> GetAvailableSources() => GetAvailableNonMissingSources();
@@ -457,7 +457,7 @@ namespace NationalInstruments.InstrumentFramework.CounterOutput.Internal
                                                                    0);
         }
 
-        private IEnumAttribute<global::NationalInstruments.InstrumentFramework.CounterOutput.IdleState> CreateIdleStateValueAttriute()
+        private IEnumAttribute<global::NationalInstruments.InstrumentFramework.CounterOutput.IdleState> CreateIdleStateValueAttribute()
         {
             var defaultStrings = new Dictionary<global::NationalInstruments.InstrumentFramework.CounterOutput.IdleState, string>
             {
