@@ -172,14 +172,13 @@ namespace NationalInstruments.InstrumentFramework.CounterOutput.Internal
 
         public override ITableRowViewModel CreateTableRowViewModel(IInstrument instrument)
         {
-            const bool isAdvanced = false;
             var name = Alias.CreateStringViewModelAttribute(instrument, null, NationalInstruments.InstrumentFramework.Resources.Strings.Name,
                                                             CanApplyAlias);
-            name.ParticipatesInMultiselect = isAdvanced;
+            name.ParticipatesInMultiselect = false;
             var displayValue = DisplayValue.CreateReadOnlyDoubleViewModelAttribute(instrument);
             displayValue.LiveUpdate = true;
             var counter = Source.CreateEnumViewModelAttribute(instrument, null, NationalInstruments.InstrumentFramework.Resources.Strings.Counter);
-            counter.ParticipatesInMultiselect = isAdvanced;
+            counter.ParticipatesInMultiselect = false;
 
             return new TableRowViewModel(this, name, displayValue, counter, CreateTableViewModelAttributes(instrument));
         }
