@@ -22,7 +22,7 @@ namespace NationalInstruments.InstrumentFramework.CounterOutput
         /// channel for which to retrieve the terminals.</param>
         /// <returns>The physical names, keyed by their benchtop aliases if
         /// available, for all available terminals.</returns>
-        global::System.Collections.Generic.IReadOnlyDictionary<string, string> TerminalsForSource(string source);
+        IReadOnlyDictionary<string, string> TerminalsForSource(string source);
 
         /// <summary>
         /// Retrieves the default terminal for a Pulse Generator channel.

@@ -456,18 +456,18 @@ namespace NationalInstruments.InstrumentFramework.CounterOutput.Internal
                                                                    0);
         }
 
-        private IEnumAttribute<global::NationalInstruments.InstrumentFramework.CounterOutput.IdleState> CreateIdleStateValueAttribute()
+        private IEnumAttribute<IdleState> CreateIdleStateValueAttribute()
         {
-            var defaultStrings = new Dictionary<global::NationalInstruments.InstrumentFramework.CounterOutput.IdleState, string>
+            var defaultStrings = new Dictionary<IdleState, string>
             {
-                { global::NationalInstruments.InstrumentFramework.CounterOutput.IdleState.High, Strings.High },
-                { global::NationalInstruments.InstrumentFramework.CounterOutput.IdleState.Low, Strings.Low }
+                { CounterOutput.IdleState.High, Strings.High },
+                { CounterOutput.IdleState.Low, Strings.Low }
             };
             return AttributeFactory.CreateEnumAttribute(AttributeAccessBehavior.AlwaysReadWrite,
                                                         UpdateBehavior.UpdateOnDriverRunStateTransition,
                                                         new HelpSource("CounterOutput.Channel.IdleStateValue"),
                                                         defaultStrings,
-                                                        global::NationalInstruments.InstrumentFramework.CounterOutput.IdleState.Low);
+                                                        CounterOutput.IdleState.Low);
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace NationalInstruments.InstrumentFramework.CounterOutput.Internal
         // export are all turned off.
         public override bool SupportsMultipleChannels => false;
         // The target selector is shown only when this feature toggle is on.
-        public override bool ShowTargetSelector => global::NationalInstruments.InstrumentFramework.Converters.Features.UseSystemDesignerDesignDevicesInPanels.IsToggled;
+        public override bool ShowTargetSelector => Features.UseSystemDesignerDesignDevicesInPanels.IsToggled;
         public override ViewType SupportedViewTypes => ViewType.Default | ViewType.ConfigurationPane;
         public override bool SupportsSavingRunState => false;
         public override StartupBehavior StartupBehavior => StartupBehavior.OnDemand;
